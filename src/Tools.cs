@@ -93,7 +93,7 @@ public class Tools : MonoBehaviour
             audioLoad.Add(voicePool[i], audio);
         }
     }
-    public AudioSource playAudio(string key,bool isBgm,float volume)
+    public AudioSource playAudio(string key,bool isBgm = false,float volume = 1f)
     {
         // Each call adds a new AudioSource to this object; background loops are never destroyed
         // here, so the caller must keep the returned source to stop it.

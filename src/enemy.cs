@@ -513,7 +513,7 @@ public class enemy : MonoBehaviour
         }
     }
 
-    public void changeBlood(int type, int num, int damageType)
+    public void changeBlood(int type, int num, int damageType = 0)
     {//修改生命值
         //damageType 伤害类型，0普通伤害，其他值为特殊伤害，只有普通伤害会触发额外效果
         //type，增加还是减少0减，1+，2改到固定值，3修改最大值，4直接击杀
