@@ -559,9 +559,6 @@ public class Tools : MonoBehaviour
     }
     public void createAPool(List<GameObject> pool, List<bool> used, string prefabName, Transform father,int length)
     {
-        // Assigning the parameter only changes the local copy: objects are added to this new list,
-        // and the caller's pool list stays untouched, while used does grow.
-        pool = new List<GameObject>();
         for (int i = 0; i < length; i++)
         {
             sendAObjectToPool(pool, used, prefabName, father);

@@ -40,7 +40,7 @@ public abstract class scene
 
     protected static void run(float seconds, float frame = 1f / 60)
     {
-        for (float t = 0; t < seconds; t += frame)
+        for (int i = 0; i < System.Math.Round(seconds / frame); i++)
         {
             EngineLoop.Frame(frame);
         }
@@ -61,6 +61,8 @@ public abstract class scene
     {
         ES3.Save("guideStep", 3, new ES3Settings());
         start();
+        // This seed draws enemy buff 11 (speed), which leaves damage, counts and energy alone.
+        UnityEngine.Random.InitState(23);
         sg.initGame();
         run(0.6f);
         answer(sg.adsNodeNow, "no");
