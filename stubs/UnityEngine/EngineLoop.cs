@@ -117,11 +117,7 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
 
@@ -131,11 +127,11 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForFixedUpdate : YieldInstruction
+    public class WaitForFixedUpdate
     {
     }
 
-    public class Coroutine : YieldInstruction
+    public class Coroutine
     {
         internal MonoBehaviour owner;
         readonly IEnumerator routine;

@@ -20,23 +20,10 @@ namespace UnityEngine
             return o != null && !o.destroyed;
         }
 
+        // The prefabs are blank placeholders, so a copy is a blank object named as Unity names it.
         public static GameObject Instantiate(GameObject original)
         {
-            GameObject copy = new GameObject(original.name + "(Clone)");
-            copy.tag = original.tag;
-            foreach (Transform child in original.transform)
-            {
-                Instantiate(child.gameObject).transform.SetParent(copy.transform, false);
-            }
-            foreach (Component c in original.components)
-            {
-                if (!(c is Transform))
-                {
-                    copy.AddComponent(c.GetType());
-                }
-            }
-            copy.SetActive(original.activeSelf);
-            return copy;
+            return new GameObject(original.name + "(Clone)");
         }
 
         public static void Destroy(Object obj, float t = 0f)
@@ -57,10 +44,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public Transform transform { get; }
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {

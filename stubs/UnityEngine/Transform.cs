@@ -17,11 +17,7 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles => rotation.eulerAngles;
 
-        public Transform parent
-        {
-            get => parentNode;
-            set => SetParent(value);
-        }
+        public Transform parent => parentNode;
 
         public Vector3 position
         {
