@@ -104,7 +104,10 @@ public abstract class scene
     // Spawning runs to its end and every enemy is killed, which ends the wave.
     protected void clearWave()
     {
-        run(mg.rushEnemyTime + 0.5f, 0.1f);
+        while (mg.rushEnemyState)
+        {
+            EngineLoop.Frame(0.1f);
+        }
         foreach (GameObject e in mg.enemyPoolNow.ToArray())
         {
             e.GetComponent<enemy>().changeBlood(4, 0);
