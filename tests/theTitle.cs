@@ -172,6 +172,7 @@ public class theTitle : scene
         int[][] buffs = mg.buffNow.ToArray();
         int[] enemyBuffs = mg.enemyBuff.ToArray();
         int coins = mg.coinNum;
+        int lives = mg.lifeNumNow;
         quit();
 
         restart();
@@ -183,7 +184,7 @@ public class theTitle : scene
         Assert.Equal(skills, mg.playerArray);
         Assert.Equal(buffs, mg.buffNow);
         Assert.Equal(enemyBuffs, mg.enemyBuff);
-        Assert.Equal(2, mg.lifeNumNow);
+        Assert.Equal(lives, mg.lifeNumNow);
     }
 
     [Fact]
