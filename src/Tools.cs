@@ -544,10 +544,8 @@ public class Tools : MonoBehaviour
         {
             week = 7;
         }
-        // Day offsets keep baseTime's time of day, so targets earlier on that Monday than
-        // baseTime's clock time fall outside.
-        var nWeekStartTime = baseTime.AddDays(1 - week);
-        var nWeekEndTime = baseTime.AddDays(7 - week);
+        var nWeekStartTime = baseTime.Date.AddDays(1 - week);
+        var nWeekEndTime = baseTime.Date.AddDays(7 - week);
         nWeekEndTime = nWeekEndTime.AddHours(23);
         nWeekEndTime = nWeekEndTime.AddMinutes(59);
         nWeekEndTime = nWeekEndTime.AddSeconds(59);

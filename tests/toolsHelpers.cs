@@ -37,14 +37,14 @@ public class toolsHelpers : scene
         copy.skillData[0] = 99;
         Assert.NotEqual(99, tools.playerConfig[4].skillData[0]);
 
-        // InSameWeek: Monday to Sunday; a Sunday belongs to the week before it.
-        DateTime wednesday = new DateTime(2026, 12, 9);
-        Assert.True(Tools.InSameWeek(wednesday, new DateTime(2026, 12, 7, 8, 0, 0)));
+        // InSameWeek: Monday 00:00 to Sunday 23:59:59, whatever baseTime's clock time; a Sunday belongs to the week before it.
+        DateTime wednesday = new DateTime(2026, 12, 9, 15, 0, 0);
+        Assert.True(Tools.InSameWeek(wednesday, new DateTime(2026, 12, 7, 9, 0, 0)));
         Assert.True(Tools.InSameWeek(wednesday, new DateTime(2026, 12, 13, 22, 0, 0)));
         Assert.False(Tools.InSameWeek(wednesday, new DateTime(2026, 12, 14)));
         Assert.False(Tools.InSameWeek(wednesday, new DateTime(2026, 12, 6, 12, 0, 0)));
-        DateTime sunday = new DateTime(2026, 12, 13);
+        DateTime sunday = new DateTime(2026, 12, 13, 21, 0, 0);
         Assert.True(Tools.InSameWeek(sunday, new DateTime(2026, 12, 7)));
-        Assert.False(Tools.InSameWeek(sunday, new DateTime(2026, 12, 14)));
+        Assert.False(Tools.InSameWeek(sunday, new DateTime(2026, 12, 14, 8, 0, 0)));
     }
 }
