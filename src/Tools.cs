@@ -131,8 +131,7 @@ public class Tools : MonoBehaviour
     }
     #region 替换文本
     /// <summary>
-    /// Each key is replaced only at its first occurrence, and any text after a second occurrence is
-    /// dropped, because only temp[0] and temp[1] are rejoined. num must be at least as long as key.
+    /// Each key is replaced at every occurrence. num must be at least as long as key.
     /// </summary>
     public string changeString(string ori, string[] key, string[] num)
     {
@@ -142,7 +141,7 @@ public class Tools : MonoBehaviour
             if (temp.Length > 1)
             {
                 // Example: "a{x}b" with key "{x}" and num "5" gives "a5b".
-                ori = temp[0] + num[i] + temp[1];
+                ori = string.Join(num[i], temp);
             }
             else
             {
@@ -196,8 +195,9 @@ public class Tools : MonoBehaviour
         }
     }
     /// <summary>
-    /// Reflection copy of public fields and settable public properties. The target type needs a
-    /// parameterless constructor, or Activator throws. Cyclic references recurse without end.
+    /// Reflection copy of public fields, settable public properties and a list's items. The target
+    /// type needs a parameterless constructor, or Activator throws. Cyclic references recurse without
+    /// end.
     /// </summary>
     public object CopyOjbect(object obj)
     {
@@ -239,7 +239,8 @@ public class Tools : MonoBehaviour
                 {
                     PropertyInfo myProperty = (PropertyInfo)member;
                     MethodInfo info = myProperty.GetSetMethod(false);
-                    if (info != null)
+                    // Indexers are skipped; a list's items are copied below.
+                    if (info != null && myProperty.GetIndexParameters().Length == 0)
                     {
                         // Property copy errors are swallowed, and such properties keep their
                         // default value.
@@ -259,6 +260,13 @@ public class Tools : MonoBehaviour
                         {
                         }
                     }
+                }
+            }
+            if (obj is IList)
+            {
+                foreach (object item in (IList)obj)
+                {
+                    ((IList)targetDeepCopyObj).Add(item is ICloneable ? (item as ICloneable).Clone() : CopyOjbect(item));
                 }
             }
         }

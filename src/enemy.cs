@@ -654,7 +654,7 @@ public class enemy : MonoBehaviour
                                 }
                             }
 
-                            if (mg.enemyBuff.Contains(7))
+                            if (mg.enemyBuff.Contains(7) && bloodNow > 0)
                             {//如果有噬魂状态，受伤时有20%概率回复一部分生命值
                                 if (Random.Range(0, 100) < 20)
                                 {
@@ -695,7 +695,7 @@ public class enemy : MonoBehaviour
                             {
                                 //对小怪角色的秒杀概率
                                 //计算小怪角色是否被秒杀
-                                if (mg.killSmallRatio > Random.Range(0, 100))
+                                if (mg.killSmallRatio * 100 > Random.Range(0, 100))
                                 {
                                     //此次伤害将秒杀
                                     bloodNow = 0;
@@ -861,7 +861,7 @@ public class enemy : MonoBehaviour
                 int index = mg.tools.getAObjectFromPool(mg.ballPool, mg.ballUsed, "coverBall", mg.bulletFather);
                 GameObject ball = mg.ballPool[index];
 
-                ball.transform.position = new Vector2(transform.position.x + (-50 + Random.Range(0, 50)) * Screen.width / 720, transform.position.y + (-50 + Random.Range(0, 100)) * Screen.width / 720);
+                ball.transform.position = new Vector2(transform.position.x + (-50 + Random.Range(0, 100)) * Screen.width / 720, transform.position.y + (-50 + Random.Range(0, 100)) * Screen.width / 720);
 
                 // Energy is split with integer division. For example, 25 over 3 bottles gives 8
                 // each, 24 in total.
@@ -949,7 +949,7 @@ public class enemy : MonoBehaviour
 
                 // The pool position passed is the new count, so buff 5 gives later minions a
                 // larger damage reduction.
-                enemy.GetComponent<enemy>().activeEnemy(index, mg, -1, mg.enemyPoolNow.Count, mg.enemyBloodBase, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x) * 180, false);
+                enemy.GetComponent<enemy>().activeEnemy(index, mg, -1, mg.enemyPoolNow.Count, mg.enemyBloodBase, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x), false);
 
                 // The minion's dizziness was reset to 0 during activation, so it stays still for
                 // exactly 0.5 s while it slides out.
@@ -969,6 +969,7 @@ public class enemy : MonoBehaviour
     {
         //受到死亡魔法伤害
         deadMagic.GetComponent<Image>().color = new Color(1, 1, 1, 1);
+        deadMagic.localScale = new Vector2(0, 0);
         deadMagic.DOScale(new Vector2(2, 2), 0.3f);
         StartCoroutine(fr());
 

@@ -208,7 +208,7 @@ public class enemyGift : MonoBehaviour
                             // Added before activeEnemy so the count passed to it already includes
                             // this enemy.
                             mg.enemyPoolNow.Add(_s);
-                                _s.GetComponent<enemy>().activeEnemy(s, mg, -1, mg.enemyPoolNow.Count, mg.enemyBloodBase, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x) * 180, false);
+                                _s.GetComponent<enemy>().activeEnemy(s, mg, -1, mg.enemyPoolNow.Count, mg.enemyBloodBase, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x), false);
                                 // Extra dizzy time holds the summons briefly while they slide out.
                                 _s.GetComponent<enemy>().dizzyTime += 0.5f;
                             }
@@ -269,13 +269,13 @@ public class enemyGift : MonoBehaviour
                         {
                             // Four balls scattered around the gift; offsets are scaled by
                             // Screen.width / 720 so the spread keeps its look on other screen
-                            // widths. X ranges -50..-1 and y -50..49 before scaling.
+                            // widths. X and y range -50..49 before scaling.
                             for (int i = 0; i < 4; i++)
                             {
                                 int s = mg.tools.getAObjectFromPool(mg.ballPool, mg.ballUsed, "coverBall", mg.bulletFather);
                                 GameObject _s = mg.ballPool[s];
                                 _s.transform.position = new Vector2(
-                                    transform.position.x + (-50 + Random.Range(0, 50)) * Screen.width / 720,
+                                    transform.position.x + (-50 + Random.Range(0, 100)) * Screen.width / 720,
                                     transform.position.y + (-50 + Random.Range(0, 100)) * Screen.width / 720
                                     );
                                 _s.GetComponent<coverBall>().activeBall(s, mg, 1, 5);

@@ -319,6 +319,8 @@ public class mainGame : MonoBehaviour
             // randIndex is restored, but nextWave(false) below calls chooseN, which resets it to 0
             // and reshuffles buffAllPool.
             randIndex = ES3.Load<int>("randIndex");
+            // The cards bought before the save leave the pool in chooseN.
+            buffTurnChoosed = ES3.Load<List<int>>("buffTurnChoosed", new List<int>(), sg.settings);
             attackAddRatio = ES3.Load<float>("attackAddRatio");
 
         }
@@ -1773,9 +1775,9 @@ public class mainGame : MonoBehaviour
         switch (type)
         {
             case 0:
-                // wallImmuneRatio is compared with a roll from 0..99, so it acts as a whole-number
-                // percent chance. Invulnerability also blocks all damage.
-                if (UnityEngine.Random.Range(0, 100) < wallImmuneRatio || wallWudiSch>0)
+                // wallImmuneRatio is a fraction, so 0.2 blocks a hit 20% of the time.
+                // Invulnerability also blocks all damage.
+                if (UnityEngine.Random.Range(0, 100) < wallImmuneRatio * 100 || wallWudiSch>0)
                 {
                     Debug.Log("免疫");
                 }
@@ -1955,6 +1957,7 @@ public class mainGame : MonoBehaviour
         ES3.Save<int>("coinNum", coinNum, sg.settings);
         ES3.Save<List<int[]>>("buffAllPool", buffAllPool, sg.settings);
         ES3.Save<int>("randIndex", randIndex, sg.settings);
+        ES3.Save<List<int>>("buffTurnChoosed", buffTurnChoosed, sg.settings);
         ES3.Save<List<int[]>>("buffNow", buffNow, sg.settings);
         ES3.Save<int>("stepNum", stepNum, sg.settings);
         ES3.Save<List<int>>("enemyBuff", enemyBuff, sg.settings);

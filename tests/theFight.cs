@@ -49,6 +49,37 @@ public class theFight : scene
         contact(bottle, collider("self"));
         Assert.Equal(energy + 5, mg.energyNow, 3);
 
+        // Buff 7's heal leaves a killed enemy dead, and each kill counts once.
+        mg.enemyBuff[0] = 7;
+        int kills = ES3.Load<int>("dayKillCount");
+        for (int i = 0; i < 10; i++)
+        {
+            enemy doomed = spawn(-1);
+            doomed.bloodNow = 1;
+            contact(aShot(), doomed.GetComponent<Collider2D>());
+            Assert.False(doomed.activeState);
+        }
+        Assert.Equal(kills - 10, ES3.Load<int>("dayKillCount"));
+
+        // Three instant-kill cards, 1% each, kill a melee enemy on 3% of hits.
+        for (int color = 0; color < 3; color++)
+        {
+            mg.getABuff(13, color, -2);
+        }
+        enemy melee = spawn(-1);
+        int instant = 0;
+        for (int i = 0; i < 300; i++)
+        {
+            melee.bloodNow = 1000;
+            melee.changeBlood(0, 1);
+            if (!melee.activeState)
+            {
+                instant++;
+                melee = spawn(-1);
+            }
+        }
+        Assert.InRange(instant, 5, 15);
+
         clearWave();
         Assert.False(mg.fightState);
         Assert.True(mg.rewardNode.activeSelf);
@@ -211,6 +242,11 @@ public class theFight : scene
         Assert.Single(waves);
         Assert.True(waves[0].isShinla);
         Assert.Equal(mg.playerNode.transform.position, waves[0].transform.position);
+
+        // The sturdy-wall card blocks a fifth of the hits.
+        mg.getABuff(24, 0, -2);
+        mg.changeBlood(2, 1000);
+        Assert.InRange(Enumerable.Range(0, 100).Count(i => mg.changeBlood(0, 1) == 0), 10, 30);
     }
 
     [Fact]

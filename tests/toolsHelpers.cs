@@ -36,6 +36,12 @@ public class toolsHelpers : scene
         Assert.Equal(tools.playerConfig[4].skillData, copy.skillData);
         copy.skillData[0] = 99;
         Assert.NotEqual(99, tools.playerConfig[4].skillData[0]);
+        // A list is copied with its items.
+        List<int[]> pool = new List<int[]> { new[] { 3, 1 } };
+        List<int[]> poolCopy = (List<int[]>)tools.CopyOjbect(pool);
+        Assert.Equal(pool, poolCopy);
+        poolCopy[0][0] = 9;
+        Assert.Equal(3, pool[0][0]);
 
         // InSameWeek: Monday 00:00 to Sunday 23:59:59, whatever baseTime's clock time; a Sunday belongs to the week before it.
         DateTime wednesday = new DateTime(2026, 12, 9, 15, 0, 0);
