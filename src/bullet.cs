@@ -73,7 +73,7 @@ public class bullet : MonoBehaviour
             lifeTime = 0;
             gameObject.SetActive(true);
             transform.DOScale(new Vector2(4, 4), 0.2f);
-            StartCoroutine(fm());
+            StartCoroutine(fadeShield());
         }
         // Melee hits last 0.3 s and are then destroyed instead of being returned to the pool.
         if (player.Contains(-3))//近战
@@ -85,7 +85,7 @@ public class bullet : MonoBehaviour
     /// Turns off hits once the 0.2 s growth ends, so the shield does damage only while it is
     /// growing.
     /// </summary>
-    IEnumerator fm()
+    IEnumerator fadeShield()
     {
         yield return new WaitForSeconds(0.2f);
         transform.GetComponent<CanvasGroup>().DOFade(0, 0.5f);

@@ -21,9 +21,9 @@ public class critNum : MonoBehaviour
         GetComponent<CanvasGroup>().DOKill();
         num.text = _num;
         transform.DOLocalMoveY(GetComponent<RectTransform>().anchoredPosition.y + 80, 1f);
-        StartCoroutine(fn());
+        StartCoroutine(fadeAndRecycle());
     }
-    IEnumerator fn()
+    IEnumerator fadeAndRecycle()
     {
         yield return new WaitForSeconds(0.5f);
         GetComponent<CanvasGroup>().DOFade(0, 0.5f);

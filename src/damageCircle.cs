@@ -27,11 +27,11 @@ public class damageCircle : MonoBehaviour
         transform.localScale = new Vector2(0, 0);
         transform.DOScale(new Vector2(_scaleEnd, _scaleEnd), _scaleTime);
         // The recycle time matches the scale tween, so the circle hits only while it grows.
-        StartCoroutine(fm(_scaleTime));
+        StartCoroutine(recycleAfter(_scaleTime));
 
 
     }
-    IEnumerator fm(float _scaleTime)
+    IEnumerator recycleAfter(float _scaleTime)
     {
         yield return new WaitForSeconds(_scaleTime);
         mg.tools.recycleAObject(index, mg.circlePool, mg.circlePoolUsed);

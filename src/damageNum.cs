@@ -17,9 +17,9 @@ public class damageNum : MonoBehaviour
         transform.DOKill();
         num.text = _num;
         transform.DOLocalMoveY(GetComponent<RectTransform>().anchoredPosition.y + 80, 1f);
-        StartCoroutine(fo());
+        StartCoroutine(fadeAndRecycle());
     }
-    IEnumerator fo()
+    IEnumerator fadeAndRecycle()
     {
         yield return new WaitForSeconds(0.5f);
         // The text fades rather than the CanvasGroup, which is why the colour reset above is

@@ -886,7 +886,7 @@ public class enemy : MonoBehaviour
 
         // The pool slot is freed after the 0.5 s fade so the object is not reused while still
         // visible.
-        StartCoroutine(fq());
+        StartCoroutine(recycleAfterFade());
 
         if (!haveEnemy && !mg.rushEnemyState)
         {
@@ -959,7 +959,7 @@ public class enemy : MonoBehaviour
 
     }
 
-    IEnumerator fq()
+    IEnumerator recycleAfterFade()
     {
         yield return new WaitForSeconds(0.5f);
         mg.tools.recycleAObject(index, mg.enemyPool, mg.enemyPoolUsed);
@@ -971,7 +971,7 @@ public class enemy : MonoBehaviour
         deadMagic.GetComponent<Image>().color = new Color(1, 1, 1, 1);
         deadMagic.localScale = new Vector2(0, 0);
         deadMagic.DOScale(new Vector2(2, 2), 0.3f);
-        StartCoroutine(fr());
+        StartCoroutine(fadeDeadMagic());
 
         // damageType 2 skips common-damage bonuses and on-hit extras. Resetting shotSch afterwards
         // restarts the charge toward the next volley.
@@ -981,7 +981,7 @@ public class enemy : MonoBehaviour
         shotSch = 0;
     }
 
-    IEnumerator fr()
+    IEnumerator fadeDeadMagic()
     {
         yield return new WaitForSeconds(0.3f);
         deadMagic.GetComponent<Image>().DOFade(0, 0.2f);

@@ -976,11 +976,11 @@ public class mainGame : MonoBehaviour
             pauseButton.SetActive(false);
             lookButton.SetActive(false);
             shinlaButton.gameObject.SetActive(false);
-            StartCoroutine(gd0());
+            StartCoroutine(guideWaveStart());
         }
     }
 
-    IEnumerator gd0()
+    IEnumerator guideWaveStart()
     {
         yield return new WaitForFixedUpdate();
         tools.goGuide(6);
@@ -1132,7 +1132,7 @@ public class mainGame : MonoBehaviour
         tools.playAudio("click");
         if (sg.guideStep == 0)
         {
-            StartCoroutine(gd1());
+            StartCoroutine(guideFight());
         }
     }
     public void endWave()//这个函数用来决定一波结束后发生的事情，这边人物已经先添加buff了
@@ -1254,7 +1254,7 @@ public class mainGame : MonoBehaviour
             }
             if (sg.guideStep == 1)
             {
-                StartCoroutine(gd2());
+                StartCoroutine(guideReward());
             }
         }
 
@@ -2076,7 +2076,7 @@ public class mainGame : MonoBehaviour
         useMagic.GetComponent<Image>().DOFade(0, 0.3f);
     }
 
-    IEnumerator gd1()
+    IEnumerator guideFight()
     {
         yield return new WaitForSeconds(5f);
         tools.goGuide(17);
@@ -2084,7 +2084,7 @@ public class mainGame : MonoBehaviour
         lookButton.SetActive(true);
         shinlaButton.gameObject.SetActive(true);
     }
-    IEnumerator gd2()
+    IEnumerator guideReward()
     {
         yield return new WaitForFixedUpdate();
         tools.goGuide(100);

@@ -96,7 +96,7 @@ public class sea : MonoBehaviour
             damageCount = 0;
 
             GetComponent<Collider2D>().enabled = true;
-            StartCoroutine(gd());
+            StartCoroutine(endPulse());
         }
 
         // Type 3 pulses every 0.2 s, keeping the collider and black flash on for 0.1 s each time.
@@ -106,7 +106,7 @@ public class sea : MonoBehaviour
 
             GetComponent<Collider2D>().enabled = true;
             GetComponent<Image>().color = new Color(0, 0, 0, 1);
-            StartCoroutine(ge());
+            StartCoroutine(endBlackPulse());
         }
 
         if(type != 3)
@@ -126,12 +126,12 @@ public class sea : MonoBehaviour
         }
     }
 
-    IEnumerator gd()
+    IEnumerator endPulse()
     {
         yield return new WaitForFixedUpdate();
         GetComponent<Collider2D>().enabled = false;
     }
-    IEnumerator ge()
+    IEnumerator endBlackPulse()
     {
         yield return new WaitForSeconds(0.1f);
         
