@@ -165,7 +165,7 @@ public class bullet : MonoBehaviour
                 {
                     // With a damage base of 10 and a ratio of 0.3, a hit deals 13, truncated to an
                     // int.
-                    other.GetComponent<enemy>().changeBlood(0, (int)((float)damageBase * (1 + damageChangeRatio)),0);
+                    other.GetComponent<enemy>().changeBlood(0, (int)(damageBase * (1 + damageChangeRatio)),0);
                 }
                 
                 // Only ranged shots are used up by a hit. Shield and melee can keep hitting other

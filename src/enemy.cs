@@ -230,7 +230,7 @@ public class enemy : MonoBehaviour
         if (mg.enemyBuff.Contains(5))
         {
             //越靠后的怪物受到的伤害越少，最多减少50%
-            indexGetDamageRatio = -0.5f * ((float)_poolIndex / (float)mg.allEnemyNum);
+            indexGetDamageRatio = -0.5f * ((float)_poolIndex / mg.allEnemyNum);
             if(indexGetDamageRatio < -0.5f)
             {
                 indexGetDamageRatio = -0.5f;

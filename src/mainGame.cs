@@ -357,7 +357,7 @@ public class mainGame : MonoBehaviour
         changeLife(2, lifeNumNow);
         // Base attack is 10 scaled by the entry bonus. For example, attackAddRatio 0.5 gives
         // (int)(10 * 1.5) = 15.
-        attack = (int)((float)10 * (1f + attackAddRatio));
+        attack = (int)(10 * (1f + attackAddRatio));
 
         attackSpeed = 10f;
         gun = tools.setAObject(tools.loadPrefab("gun/gun0"), playerNode.transform, new Vector2(20f, -10f)).GetComponent<RectTransform>();
@@ -367,7 +367,7 @@ public class mainGame : MonoBehaviour
         critRatio = 0.1f;
         critDamageRatio = 1.0f;
         // Enemy base HP grows by 10% per step. Step 0 gives 65, step 5 gives (int)(65 * 1.5) = 97.
-        enemyBloodBase = (int)((float)65 * (1f + (float)stepNum * 0.1f));
+        enemyBloodBase = (int)(65 * (1f + stepNum * 0.1f));
         shinlaCD = 10f;
 
         attackSch = 0f;
@@ -406,7 +406,7 @@ public class mainGame : MonoBehaviour
         nextWave(false);
         // The content height fits one row of 375 per three buffs. screenBuff resizes it later for
         // the list actually shown.
-        allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta = new Vector2(allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta.x, (float)(375 * (buffData.Length / 3)));
+        allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta = new Vector2(allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta.x, 375 * (buffData.Length / 3));
         buffItemNode = new GameObject[buffData.Length];
         for (int i = 0; i < buffData.Length; i++)
         {
@@ -1018,7 +1018,7 @@ public class mainGame : MonoBehaviour
             // Every wave the wall is set (not increased) to 10 + startRecoverRatio, plus
             // wallContainRatio of the HP left over. For example, 40 HP left with a ratio of 0.3
             // gives 22.
-            changeBlood(2, (10 + startRecoverRatio + (int)((float)bloodNow * wallContainRatio)));
+            changeBlood(2, (10 + startRecoverRatio + (int)(bloodNow * wallContainRatio)));
         }
         else
         {
@@ -1106,11 +1106,11 @@ public class mainGame : MonoBehaviour
         allEnemyNum = 20 + (waveNum - 1) * 3;
         if (enemyBuff.Contains(1))
         {
-            allEnemyNum = (int)((float)allEnemyNum * 1.25f);
+            allEnemyNum = (int)(allEnemyNum * 1.25f);
         }
         else if (enemyBuff.Contains(6))
         {
-            allEnemyNum = (int)((float)allEnemyNum * 0.75f);
+            allEnemyNum = (int)(allEnemyNum * 0.75f);
         }
         if (enemyBuff.Contains(8))
         {
@@ -1118,7 +1118,7 @@ public class mainGame : MonoBehaviour
         }
 
         // Spawn time grows by 1.5 s per wave. For example, wave 1 gives 21.5 s.
-        rushEnemyTime = 20f + (float)waveNum * 1.5f;
+        rushEnemyTime = 20f + waveNum * 1.5f;
         enemyNumMessageText.gameObject.SetActive(true);
         enemyNumMessageText.text = "剩余:" + allEnemyNum;
         waveMessageText.gameObject.SetActive(true);
@@ -1656,7 +1656,7 @@ public class mainGame : MonoBehaviour
 
         // Damage is (base + wallAttackRatio × wall HP) × (1 + sum of ratios). For example, base
         // 10, 50 HP at 0.3 and a ratio of 0.5 gives (10 + 15) × 1.5 = 37.
-        return (int)(((float)attack + (wallAttackRatio * ((float)bloodNow))) * (1 + temA));
+        return (int)((attack + wallAttackRatio * bloodNow) * (1 + temA));
     }
     /*
      * 游戏里金币变化
@@ -2011,7 +2011,7 @@ public class mainGame : MonoBehaviour
         }
         // The height allows one extra row of 375 so a partial last row fits. For example, 7 buffs
         // gives 380 + 750.
-        allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta = new Vector2(allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta.x, (float)(380 + 375 * (allShowCount / 3)));
+        allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta = new Vector2(allBuffNode.transform.Find("scroll/view/content").GetComponent<RectTransform>().sizeDelta.x, 380 + 375 * (allShowCount / 3));
 
         void show(int id)
         {
