@@ -12,7 +12,7 @@ public class enemyGift : MonoBehaviour
 {
     public mainGame mg;
     /// <summary>
-    /// The original note reads: 1 good, 0 unknown, -1 bad.
+    /// 1 good, 0 unknown, -1 bad.
     /// </summary>
     public int giftType; //1好 0不知道 -1坏
     public Text gbText;
@@ -139,9 +139,9 @@ public class enemyGift : MonoBehaviour
                 GetComponent<CanvasGroup>().DOFade(0f, 0.5f);
 
                 // Floating tip text at the death spot; its message is set by the switch below.
-                GameObject t = mg.tools.setAObject(mg.tools.loadPrefab("enemyGiftTip"), mg.enemyGiftTipsFather, new Vector2(0, 0));
-                t.transform.position = transform.position;
-                t.transform.DOLocalMoveY(t.GetComponent<RectTransform>().anchoredPosition.y + 50, 0.8f);
+                GameObject tip = mg.tools.setAObject(mg.tools.loadPrefab("enemyGiftTip"), mg.enemyGiftTipsFather, new Vector2(0, 0));
+                tip.transform.position = transform.position;
+                tip.transform.DOLocalMoveY(tip.GetComponent<RectTransform>().anchoredPosition.y + 50, 0.8f);
 
                 // Recycling waits 0.5 s to match the DOFade length, so the fade finishes before
                 // the object goes back to the pool.
@@ -152,29 +152,29 @@ public class enemyGift : MonoBehaviour
                     mg.tools.recycleAObject(index, mg.enemyGiftPool, mg.enemyGiftPoolUsed);
                     // The tip may already be destroyed by then; Unity's overloaded bool check
                     // skips it in that case.
-                    if (t)
+                    if (tip)
                     {
-                        t.GetComponent<Text>().DOFade(0f, 0.2f);
+                        tip.GetComponent<Text>().DOFade(0f, 0.2f);
                     }
                 }
                 switch (gift)
                 {
                     case -1:
                         {
-                            int s = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
-                            GameObject _s = mg.seaPool[s];
-                            _s.transform.position = transform.position;
-                            _s.GetComponent<sea>().initDamage(s, 4, -0.5f, 8, mg);
-                            t.GetComponent<Text>().text = "敌人加速！";
+                            int poolIndex = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
+                            GameObject node = mg.seaPool[poolIndex];
+                            node.transform.position = transform.position;
+                            node.GetComponent<sea>().initDamage(poolIndex, 4, -0.5f, 8, mg);
+                            tip.GetComponent<Text>().text = "敌人加速！";
                             break;
                         }   
                     case -2:
                         {
-                            int s = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
-                            GameObject _s = mg.seaPool[s];
-                            _s.transform.position = transform.position;
-                            _s.GetComponent<sea>().initDamage(s, 5, -0.3f, 8, mg);
-                            t.GetComponent<Text>().text = "敌人减伤！";
+                            int poolIndex = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
+                            GameObject node = mg.seaPool[poolIndex];
+                            node.transform.position = transform.position;
+                            node.GetComponent<sea>().initDamage(poolIndex, 5, -0.3f, 8, mg);
+                            tip.GetComponent<Text>().text = "敌人减伤！";
                             break;
                         }   
                     case -3:
@@ -188,32 +188,32 @@ public class enemyGift : MonoBehaviour
                                     mg.enemyPool[i].GetComponent<enemy>().changeBlood(1, (int)(mg.enemyPool[i].GetComponent<enemy>().bloodMax * 0.3f),0);
                                 }
                             }
-                            t.GetComponent<Text>().text = "敌人回血！";
+                            tip.GetComponent<Text>().text = "敌人回血！";
                             break;
                         }
                     case -4:
                         {
                             for (int i = 0; i < 2; i++)
                             {
-                                int s = mg.tools.getAObjectFromPool(mg.enemyPool, mg.enemyPoolUsed, "enemy", mg.enemyFather);
-                                GameObject _s = mg.enemyPool[s];
-                                _s.GetComponent<RectTransform>().anchoredPosition = GetComponent<RectTransform>().anchoredPosition;
+                                int poolIndex = mg.tools.getAObjectFromPool(mg.enemyPool, mg.enemyPoolUsed, "enemy", mg.enemyFather);
+                                GameObject node = mg.enemyPool[poolIndex];
+                                node.GetComponent<RectTransform>().anchoredPosition = GetComponent<RectTransform>().anchoredPosition;
                                 // Angles 90 and 270 degrees, so the two summons slide 100 units
                                 // straight up and straight down from the gift.
-                                float f = 90 + 180 * i;
-                                _s.transform.DOLocalMove(new Vector2(
-                                _s.GetComponent<RectTransform>().anchoredPosition.x + 100 * Mathf.Cos(f * Mathf.PI /180f),
-                                _s.GetComponent<RectTransform>().anchoredPosition.y + 100 * Mathf.Sin(f * Mathf.PI /180f)
+                                float angle = 90 + 180 * i;
+                                node.transform.DOLocalMove(new Vector2(
+                                node.GetComponent<RectTransform>().anchoredPosition.x + 100 * Mathf.Cos(angle * Mathf.PI /180f),
+                                node.GetComponent<RectTransform>().anchoredPosition.y + 100 * Mathf.Sin(angle * Mathf.PI /180f)
                                 ), 0.3f);
                             // Added before activeEnemy so the count passed to it already includes
                             // this enemy.
-                            mg.enemyPoolNow.Add(_s);
-                                _s.GetComponent<enemy>().activeEnemy(s, mg, -1, mg.enemyPoolNow.Count, mg.enemyBloodBase, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x), false);
+                            mg.enemyPoolNow.Add(node);
+                                node.GetComponent<enemy>().activeEnemy(poolIndex, mg, -1, mg.enemyPoolNow.Count, mg.enemyBloodBase, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x), false);
                                 // Extra dizzy time holds the summons briefly while they slide out.
-                                _s.GetComponent<enemy>().dizzyTime += 0.5f;
+                                node.GetComponent<enemy>().dizzyTime += 0.5f;
                             }
                             
-                            t.GetComponent<Text>().text = "召唤僵尸！";
+                            tip.GetComponent<Text>().text = "召唤僵尸！";
                             break;
                         }
                         
@@ -223,46 +223,46 @@ public class enemyGift : MonoBehaviour
                         {
                             for (int i = 0; i < 3; i++)
                             {
-                                int s = mg.tools.getAObjectFromPool(mg.enemyBulletPool, mg.enemyBulletPoolUsed, "bullet/enemyBullet", mg.bulletFather);
-                                GameObject _s = mg.enemyBulletPool[s];
-                                List<int> l = new List<int>();
-                                l.Add(-100);
+                                int poolIndex = mg.tools.getAObjectFromPool(mg.enemyBulletPool, mg.enemyBulletPoolUsed, "bullet/enemyBullet", mg.bulletFather);
+                                GameObject node = mg.enemyBulletPool[poolIndex];
+                                List<int> buffList = new List<int>();
+                                buffList.Add(-100);
                                 // Three bullets at -65, -90 and -115 degrees: a 25 degree spread
                                 // around straight down.
-                                _s.GetComponent<bullet>().activeBullet(s, mg, -90 + 25 * (1 - i), l, 0);
-                                _s.transform.position = transform.position;
-                                _s.transform.rotation = Quaternion.Euler(0f, 0f, -90 + 25 * (1 - i));
+                                node.GetComponent<bullet>().activeBullet(poolIndex, mg, -90 + 25 * (1 - i), buffList, 0);
+                                node.transform.position = transform.position;
+                                node.transform.rotation = Quaternion.Euler(0f, 0f, -90 + 25 * (1 - i));
                             }
 
-                            t.GetComponent<Text>().text = "散射子弹！";
+                            tip.GetComponent<Text>().text = "散射子弹！";
                             break;
                         }
                     case 0:
                         {
                             
-                            int s = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
-                            GameObject _s = mg.seaPool[s];
-                            _s.transform.position = transform.position;
-                            _s.GetComponent<sea>().initDamage(s, 0, mg.getAttack(), 8, mg);
-                            t.GetComponent<Text>().text = "火焰区域！";
+                            int poolIndex = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
+                            GameObject node = mg.seaPool[poolIndex];
+                            node.transform.position = transform.position;
+                            node.GetComponent<sea>().initDamage(poolIndex, 0, mg.getAttack(), 8, mg);
+                            tip.GetComponent<Text>().text = "火焰区域！";
                             break;
                         }
                     case 1:    //下降减速
                         {
-                            int s = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
-                            GameObject _s = mg.seaPool[s];
-                            _s.transform.position = transform.position;
-                            _s.GetComponent<sea>().initDamage(s, 1, 0.5f, 8, mg);
-                            t.GetComponent<Text>().text = "敌人减速！";
+                            int poolIndex = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
+                            GameObject node = mg.seaPool[poolIndex];
+                            node.transform.position = transform.position;
+                            node.GetComponent<sea>().initDamage(poolIndex, 1, 0.5f, 8, mg);
+                            tip.GetComponent<Text>().text = "敌人减速！";
                             break;
                         }
                     case 2:
                         {
-                            int s = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
-                            GameObject _s = mg.seaPool[s];
-                            _s.transform.position = transform.position;
-                            _s.GetComponent<sea>().initDamage(s, 2, 0.3f, 8, mg);
-                            t.GetComponent<Text>().text = "敌人破甲！";
+                            int poolIndex = mg.tools.getAObjectFromPool(mg.seaPool, mg.seaUsed, "constantCircle", mg.seaFather);
+                            GameObject node = mg.seaPool[poolIndex];
+                            node.transform.position = transform.position;
+                            node.GetComponent<sea>().initDamage(poolIndex, 2, 0.3f, 8, mg);
+                            tip.GetComponent<Text>().text = "敌人破甲！";
                             break;
                         }
                     case 3:
@@ -272,25 +272,25 @@ public class enemyGift : MonoBehaviour
                             // widths. X and y range -50..49 before scaling.
                             for (int i = 0; i < 4; i++)
                             {
-                                int s = mg.tools.getAObjectFromPool(mg.ballPool, mg.ballUsed, "coverBall", mg.bulletFather);
-                                GameObject _s = mg.ballPool[s];
-                                _s.transform.position = new Vector2(
+                                int poolIndex = mg.tools.getAObjectFromPool(mg.ballPool, mg.ballUsed, "coverBall", mg.bulletFather);
+                                GameObject node = mg.ballPool[poolIndex];
+                                node.transform.position = new Vector2(
                                     transform.position.x + (-50 + Random.Range(0, 100)) * Screen.width / 720,
                                     transform.position.y + (-50 + Random.Range(0, 100)) * Screen.width / 720
                                     );
-                                _s.GetComponent<coverBall>().activeBall(s, mg, 1, 5);
+                                node.GetComponent<coverBall>().activeBall(poolIndex, mg, 1, 5);
                             }
-                            t.GetComponent<Text>().text = "回复能量！";
+                            tip.GetComponent<Text>().text = "回复能量！";
                             break;
                         }
                     case 4:    //群体伤害
                         {
-                            int s = mg.tools.getAObjectFromPool(mg.circlePool, mg.circlePoolUsed, "damageCircle", mg.bulletFather);
-                            GameObject _s = mg.circlePool[s];
-                            _s.transform.position = transform.position;
+                            int poolIndex = mg.tools.getAObjectFromPool(mg.circlePool, mg.circlePoolUsed, "damageCircle", mg.bulletFather);
+                            GameObject node = mg.circlePool[poolIndex];
+                            node.transform.position = transform.position;
                             // Deals twice the player's current attack.
-                            _s.GetComponent<damageCircle>().activeBullet(s, mg, 2 * mg.getAttack(), 0f, 3f, 0.2f, true, 2, false);
-                            t.GetComponent<Text>().text = "群体伤害！";
+                            node.GetComponent<damageCircle>().activeBullet(poolIndex, mg, 2 * mg.getAttack(), 0f, 3f, 0.2f, true, 2, false);
+                            tip.GetComponent<Text>().text = "群体伤害！";
                             break;
                         }
                 }
