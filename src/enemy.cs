@@ -455,7 +455,7 @@ public class enemy : MonoBehaviour
                 // In the first half the enemy strafes.
                 if (shotSch >= 1 / shotGapTime * 0.5f)
                 {
-                    gun.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x) * 180 / 3.1415926f);
+                    gun.transform.rotation = Quaternion.Euler(0, 0, Mathf.Atan2(mg.playerNode.transform.position.y - transform.position.y, mg.playerNode.transform.position.x - transform.position.x) * 180 / Mathf.PI);
                     shotLine.SetActive(true);
                     anim.SetBool("walk", false);
 
@@ -943,7 +943,7 @@ public class enemy : MonoBehaviour
 
                 float angle = 90 + 180 * loop;
 
-                enemy.transform.DOLocalMove(new Vector2(enemy.GetComponent<RectTransform>().anchoredPosition.x + 100 * Mathf.Cos(angle * 3.1415926f / 180), enemy.GetComponent<RectTransform>().anchoredPosition.y + 100 * Mathf.Sin(angle * 3.1415926f / 180)), 0.3f);
+                enemy.transform.DOLocalMove(new Vector2(enemy.GetComponent<RectTransform>().anchoredPosition.x + 100 * Mathf.Cos(angle * Mathf.PI / 180), enemy.GetComponent<RectTransform>().anchoredPosition.y + 100 * Mathf.Sin(angle * Mathf.PI / 180)), 0.3f);
 
                 mg.enemyPoolNow.Add(enemy);
 
@@ -1021,7 +1021,7 @@ public class enemy : MonoBehaviour
                 mg.tools.playAudio("damage", false, 1);
                 // Knockback runs opposite to the last homing angle, 300 units away from the
                 // player.
-                transform.DOLocalMove(new Vector2(GetComponent<RectTransform>().anchoredPosition.x + 300 * Mathf.Cos(-angle + 3.1415926f), GetComponent<RectTransform>().anchoredPosition.y - 300 * Mathf.Sin(-angle + 3.1415926f)), 0.1f);
+                transform.DOLocalMove(new Vector2(GetComponent<RectTransform>().anchoredPosition.x + 300 * Mathf.Cos(-angle + Mathf.PI), GetComponent<RectTransform>().anchoredPosition.y - 300 * Mathf.Sin(-angle + Mathf.PI)), 0.1f);
 
                 mg.changeLife(0, 1);
             }

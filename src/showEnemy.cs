@@ -58,7 +58,7 @@ public class showEnemy : MonoBehaviour
         if(other.tag == "self")
         {
             // Knocks the enemy 300 units back along the direction it came from in 0.1 s.
-            transform.DOLocalMove(new Vector2(GetComponent<RectTransform>().anchoredPosition.x +300*Mathf.Cos(-angle+3.1415926f),GetComponent<RectTransform>().anchoredPosition.y-300*Mathf.Sin(-angle+3.1415926f)),0.1f);
+            transform.DOLocalMove(new Vector2(GetComponent<RectTransform>().anchoredPosition.x +300*Mathf.Cos(-angle+Mathf.PI),GetComponent<RectTransform>().anchoredPosition.y-300*Mathf.Sin(-angle+Mathf.PI)),0.1f);
             sg.tools.playAudio("hitWall",false,0.5f);
         }
     }
