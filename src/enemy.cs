@@ -649,7 +649,7 @@ public class enemy : MonoBehaviour
                                     // Inclusive check on 0 to 99, so the knock-back chance is 11%.
                                     if (Random.Range(0, 100) <= 10)
                                     {
-                                        transform.DOLocalMove(new Vector2(GetComponent<enemy>().GetComponent<RectTransform>().anchoredPosition.x, GetComponent<enemy>().GetComponent<RectTransform>().anchoredPosition.y + mg.damageBackDis), 0.1f);
+                                        transform.DOLocalMove(new Vector2(GetComponent<RectTransform>().anchoredPosition.x, GetComponent<RectTransform>().anchoredPosition.y + mg.damageBackDis), 0.1f);
                                     }
                                 }
                             }

@@ -460,14 +460,13 @@ public class mainGame : MonoBehaviour
      */
     public void getAPlayer(int id)
     {
-        // full is true when a free slot was found, despite its name. When all three slots are
-        // taken, the skill is dropped and a tip is shown.
-        bool full = false;
+        // When all three slots are taken, the skill is dropped and a tip is shown.
+        bool placed = false;
         for (int i = 0; i < 3; i++)
         {
             if (playerArray[i] == -1)
             {
-                full = true;
+                placed = true;
                 playerArray[i] = id;
                 magicEmptyIcon[i].SetActive(false);
                 magicIcon[i].gameObject.SetActive(true);
@@ -475,7 +474,7 @@ public class mainGame : MonoBehaviour
                 break;
             }
         }
-        if (!full)
+        if (!placed)
         {
             Debug.Log("魔杖位置满员了");
             tools.showSmallTips(420, "没有技能位置了！");
@@ -1572,10 +1571,10 @@ public class mainGame : MonoBehaviour
     public GameObject setAEnemy(int weapon)
     {
         // The enemy's heading is a whole-degree angle from 60 to 119.
-        float angel = UnityEngine.Random.Range(60, 120);
+        float angle = UnityEngine.Random.Range(60, 120);
         int index = tools.getAObjectFromPool(enemyPool, enemyPoolUsed, "enemy", enemyFather);
         GameObject newEnemy = enemyPool[index];
-        newEnemy.GetComponent<enemy>().activeEnemy(index, this, weapon, enemyPoolNow.Count, enemyBloodBase, angel);
+        newEnemy.GetComponent<enemy>().activeEnemy(index, this, weapon, enemyPoolNow.Count, enemyBloodBase, angle);
         // The spawn x lies in [-330, 323.4] in 6.6 steps, matching the player's range, and y = 900
         // is the top.
         newEnemy.GetComponent<RectTransform>().anchoredPosition = new Vector2(-330 + UnityEngine.Random.Range(0, 100) * 6.6f, 900);

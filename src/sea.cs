@@ -45,10 +45,10 @@ public class sea : MonoBehaviour
         // needs at least type+1 entries.
         if (type != 3)
         {
-            for (int _i = 0; _i < image.Length; _i++)
+            for (int i = 0; i < image.Length; i++)
             {
-                image[_i].color = new Color(1, 1, 1, 0.4f);
-                image[_i].gameObject.SetActive(false);
+                image[i].color = new Color(1, 1, 1, 0.4f);
+                image[i].gameObject.SetActive(false);
             }
 
             image[type].gameObject.SetActive(true);
