@@ -46,14 +46,14 @@ public class enemyGift : MonoBehaviour
         switch (giftType)
         {
             case 1:
-                // Random.Range with ints excludes the upper bound, so 0..4 covers all five pool
-                // entries; growing the pool needs this bound raised too.
-                gift = goodPool[Random.Range(0, 5)];
+                // Random.Range with ints excludes the upper bound, so every pool entry can be
+                // drawn.
+                gift = goodPool[Random.Range(0, goodPool.Length)];
                 gbText.text = "好";
                 gbBack.color = new Color(0.20392157f, 1f, 0f);
                 break;
             case -1:
-                gift = badPool[Random.Range(0, 5)];
+                gift = badPool[Random.Range(0, badPool.Length)];
                 gbText.text = "坏";
                 gbBack.color = new Color(0.9137255f, 0f, 0f);
                 break;
@@ -61,11 +61,11 @@ public class enemyGift : MonoBehaviour
             case 0:
                 if(Random.Range(0,100) >= 50)
                 {
-                    gift = goodPool[Random.Range(0, 5)];
+                    gift = goodPool[Random.Range(0, goodPool.Length)];
                 }
                 else
                 {
-                    gift = badPool[Random.Range(0, 5)];
+                    gift = badPool[Random.Range(0, badPool.Length)];
                 }
                 gbText.text = "？";
                 gbBack.color = new Color(1f, 1f, 0f);
