@@ -20,13 +20,12 @@ public class showEnemy : MonoBehaviour
         // size lies in 0.70..0.99; the two axes get size and 1.7-size, e.g. 0.8 gives a 0.8 by 0.9
         // squash.
         float size = Random.Range(70, 100) / 100f;
-        float size2 = size / 0.85f;
 
         transform.localScale = new Vector2(size, 1.7f - size);
         face.transform.localScale = new Vector2(1.7f - size, size);
 
         // Smaller enemies walk faster: size 0.85 gives 100, size 0.7 about 121.
-        moveSpeed = 100f / size2;
+        moveSpeed = 100f / (size / 0.85f);
 
         // The sprite is mirrored so it faces showSelf.
         if (transform.position.x > sg.showSelf.transform.position.x)
